@@ -1,0 +1,72 @@
+using UnityEngine;
+using TiltFive;
+using Input = TiltFive.Input;
+
+/// <summary>
+/// Shows glas or wand while that device is missing and stops game time until both are present.
+/// </summary>
+public class ISGlass : MonoBehaviour 
+{
+    private bool pause1 = false;
+    private bool pause2 = false;
+    public GameObject glas;
+    public GameObject wand;
+    public static bool istriger3 = false;
+    public static bool istriger2 = false;
+
+
+
+
+    // Use this for initialization
+    void Start () 
+	{
+		
+	}	
+	
+	// Update is called once per frame
+	void Update () 
+    {
+        // Both devices are checked every frame, so reconnecting resumes play on the next Update.
+        if (!Glasses.glassesAvailable)
+        {
+            if(glas.activeSelf == false)
+            {
+                glas.SetActive(true);
+            }
+            pause1 = true;
+        } else
+        {
+            if (glas.activeSelf == true)
+            {
+                glas.SetActive(false);
+            }
+            pause1 = false;
+        }
+
+        if (!Input.GetWandAvailability())
+        {
+            if (wand.activeSelf == false)
+            {
+                wand.SetActive(true);
+            }
+            pause2 = true;
+        } else
+        {
+            if (wand.activeSelf == true)
+            {
+                wand.SetActive(false);
+            }
+            pause2 = false;
+        }
+
+        // A timeScale of 0 freezes scaled time for everything that relies on it, not just this
+        // scene.
+        if (pause1 == true || pause2 == true)
+        {
+            Time.timeScale = 0;
+        } else
+        {
+            Time.timeScale = 1;
+        }
+    }
+}
