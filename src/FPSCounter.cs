@@ -13,13 +13,15 @@ public class FPSCounter : MonoBehaviour
 
     void Start()
     {
+        StartCoroutine(FPS());
     }
 
     /// <summary>
-    /// Left empty; nothing here draws the counter or starts the FPS coroutine.
+    /// Draws the last measured count into the GUIText.
     /// </summary>
     void OnGUI()
     {
+        GetComponent<GUIText>().text = FramesPerSec + " fps";
     }
 
     // A Coroutine is kind of like it's own update loop.

@@ -1013,7 +1013,8 @@ public class Main : MonoBehaviour
 
         float stickdead = 0.5f;
 
-        ovladanie = -1;
+        // A held Ovladanie button or an Obrazovka swipe keeps its direction until it is released.
+        if (!stlacene && !isclick) ovladanie = -1;
         if (Math.Abs(tilt.x) > stickdead || Math.Abs(tilt.y) > stickdead)
         {
 

@@ -84,6 +84,11 @@ public class Odomykac : MonoBehaviour
 
     void OnMouseDown()
     {
-        
+        if (num_button == 4)
+        {
+            Main.kratke_zrychlenie = true;
+            StartCoroutine(pauzaZrychlenie());
+        }
+        StartCoroutine(pauzaKlik());
     }
 }

@@ -8,9 +8,9 @@ public class Smerova_sipka : MonoBehaviour
     void Start()
     {
         
-        // The train is looked up by the name "vlakx". Update looks it up again every frame while a
+        // The train is looked up by the name "VlakOk". Update looks it up again every frame while a
         // direction is held.
-        vl = GameObject.Find("vlakx");
+        vl = GameObject.Find("VlakOk");
 
 
         rott = transform.rotation;
@@ -23,10 +23,10 @@ public class Smerova_sipka : MonoBehaviour
     void Update()
     {
         
-        // If "vlakx" is missing, the renderer keeps its last state.
+        // If "VlakOk" is missing, the renderer keeps its last state.
         if (Main.ovladanie != -1)
         {
-            vl = GameObject.Find("vlakx");
+            vl = GameObject.Find("VlakOk");
             if (vl)
             {
                 Vector3 polx = vl.transform.position;

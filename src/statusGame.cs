@@ -1,0 +1,9 @@
+/// <summary>
+/// The values of Main.stav_game that ButtonCalls compares: the two play states and the pause.
+/// </summary>
+public enum statusGame
+{
+    hra = 2,
+    hra2 = 3,
+    pauza = 10
+}
