@@ -21,6 +21,7 @@ public class GameScene
     public readonly List<GameObject> ui = new List<GameObject>();
     readonly List<(int frame, Action act)> plan = new List<(int, Action)>();
     readonly GameObject canvas = new GameObject("Canvas");
+    readonly Renderer sipka;
     float nextX;
 
     public int Frame { get; private set; }
@@ -105,9 +106,8 @@ public class GameScene
         line.layermask = 1 << UiLayer;
         new GameObject("EventSystem").AddComponent<EventSystem>();
 
-        GameObject sipka = new GameObject("Smerova_sipka");
-        sipka.AddComponent<Renderer>();
-        sipka.AddComponent<Smerova_sipka>();
+        sipka = new GameObject("Smerova_sipka").AddComponent<Renderer>();
+        sipka.gameObject.AddComponent<Smerova_sipka>();
 
         GameObject spawner = new GameObject("Vagon_script");
         spawner.transform.position = new Vector3(0, 2.6f, -14);
@@ -271,7 +271,8 @@ public class GameScene
         (int)typeof(Main).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(main);
 
     public IEnumerable<string> Shown() =>
-        ui.Where(g => g.activeInHierarchy).Select(g => g.GetComponent<Anim>() is Anim a ? g.name + "=" + a.cislo : g.name);
+        ui.Where(g => g.activeInHierarchy).Select(g => g.GetComponent<Anim>() is Anim a ? g.name + "=" + a.cislo : g.name)
+            .Concat(sipka.enabled ? new[] { "Smerova_sipka" } : new string[0]);
 
     public string Status() => string.Format(CultureInfo.InvariantCulture,
         "[{0:F2}] game {1:F2} stav {2} score {3} lives {4} level {5} train ({6},{7})/{8} enemy ({9},{10})/{11} "

@@ -1,0 +1,59 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// The example's scene on the engine stand-in, with Main's statics fresh, PlayerPrefs in a file of
+/// its own, the log kept and the score requests sent to a score-server stand-in on loopback.
+/// </summary>
+public abstract class Hra : IDisposable
+{
+    protected readonly List<string> log = new List<string>();
+    protected readonly ScoreServer server = new ScoreServer(0);
+    readonly string prefs = Path.GetTempFileName();
+    protected GameScene scene;
+
+    protected Hra()
+    {
+        typeof(Main).TypeInitializer.Invoke(null, null);
+        Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + server.Port);
+        PlayerPrefs.file = prefs;
+        Debug.logHandler = log.Add;
+    }
+
+    /// <summary>Builds the scene and plans the player's commands, "second what [held seconds]".</summary>
+    protected void Play(params string[] commands)
+    {
+        scene ??= new GameScene();
+        foreach (string c in commands) scene.Command(c);
+    }
+
+    /// <summary>Runs the frames up to the given second of the run.</summary>
+    protected void To(double second) => scene.Run((int)Math.Round(second * GameScene.FramesPerSecond));
+
+    protected void Until(Func<bool> done, double lastSecond)
+    {
+        while (!done() && scene.Frame < lastSecond * GameScene.FramesPerSecond) scene.Run(scene.Frame + 1);
+        Assert.True(done(), "not reached by " + lastSecond + " s: " + scene.Status());
+    }
+
+    protected static GameObject Find(string name) => GameObject.Find(name);
+
+    protected bool Shown(string name) => scene.ui.Single(g => g.name == name).activeInHierarchy;
+
+    protected int Frame(string name) => scene.ui.Single(g => g.name == name).GetComponent<Anim>().cislo;
+
+    protected Vector2 Cell => new Vector2(Mathf.RoundToInt(Main.Train_poloha.x), Mathf.RoundToInt(Main.Train_poloha.y));
+
+    public void Dispose()
+    {
+        server.Stop();
+        File.Delete(prefs);
+        Assert.DoesNotContain(log, l => l.StartsWith("Exception"));
+    }
+}
