@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -18,9 +19,15 @@ public abstract class Hra : IDisposable
     readonly string prefs = Path.GetTempFileName();
     protected GameScene scene;
 
+    /// <summary>Main's statics as the game starts, set again before each test.</summary>
+    static readonly Dictionary<FieldInfo, object> zaciatok = typeof(Main)
+        .GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)
+        .ToDictionary(f => f, f => f.GetValue(null) is Array a ? a.Clone() : f.GetValue(null));
+
     protected Hra()
     {
-        typeof(Main).TypeInitializer.Invoke(null, null);
+        foreach (KeyValuePair<FieldInfo, object> pole in zaciatok)
+            pole.Key.SetValue(null, pole.Value is Array a ? a.Clone() : pole.Value);
         Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + server.Port);
         PlayerPrefs.file = prefs;
         Debug.logHandler = log.Add;
