@@ -59,7 +59,7 @@ namespace Algorithms
             cena[start.X, start.Y] = 0;
             otvorene.Enqueue((start.X, start.Y), 0);
 
-            while (otvorene.TryDequeue(out (int X, int Y) uzol, out double f))
+            while (otvorene.TryDequeue(out (int X, int Y) uzol, out _))
             {
                 if (zavrete[uzol.X, uzol.Y])
                     continue;
@@ -67,13 +67,13 @@ namespace Algorithms
 
                 if (uzol.X == end.X && uzol.Y == end.Y)
                 {
-                    List<PathFinderNode> cesta = new List<PathFinderNode>();
-                    for (int i = uzol.X * vyska + uzol.Y; ; i = odkial[i / vyska, i % vyska])
+                    List<PathFinderNode> cesta = new List<PathFinderNode> { new PathFinderNode { X = uzol.X, Y = uzol.Y } };
+                    while (cesta[0].X != start.X || cesta[0].Y != start.Y)
                     {
-                        cesta.Insert(0, new PathFinderNode { X = i / vyska, Y = i % vyska });
-                        if (i == start.X * vyska + start.Y)
-                            return cesta;
+                        int predchodca = odkial[cesta[0].X, cesta[0].Y];
+                        cesta.Insert(0, new PathFinderNode { X = predchodca / vyska, Y = predchodca % vyska });
                     }
+                    return cesta;
                 }
 
                 if (++zavretych > SearchLimit)

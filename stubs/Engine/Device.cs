@@ -5,7 +5,7 @@ using UnityEngine;
 
 namespace TiltFive
 {
-    public enum ControllerIndex { Right, Left }
+    public enum ControllerIndex { Right }
 
     public static class Glasses
     {

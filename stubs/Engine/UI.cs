@@ -1,6 +1,5 @@
 // Stand-in for Unity's UI (UnityEngine.UI, UnityEngine.EventSystems, UnityEngine.Events) and
 // TextMesh Pro (TMPro): buttons, toggles, images and texts that keep their state; nothing is drawn.
-using System;
 using UnityEngine.EventSystems;
 using UnityEngine.Events;
 
@@ -43,7 +42,6 @@ namespace UnityEngine.EventSystems
 
     public struct RaycastResult
     {
-        public GameObject gameObject;
     }
 }
 
