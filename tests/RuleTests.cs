@@ -154,6 +154,15 @@ public class RuleTests : Hra
     }
 
     [Fact]
+    public void WandStickSteersWhileTilted()
+    {
+        Play("1 A", "6.5 stick.up 2.5");
+        To(8.5);
+        Assert.Equal(290, Main.kolaje[20, 16]);
+        Assert.Equal(1, Main.ovladanie);
+    }
+
+    [Fact]
     public void SwipeUpOnTheScreenSteersUntilReleased()
     {
         Play("1 A", "6.5 click Obrazovka 2.5");
