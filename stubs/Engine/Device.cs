@@ -16,8 +16,7 @@ namespace TiltFive
     {
         public enum WandButton { T5, One, Two, A, B, X, Y }
 
-        static readonly System.Collections.Generic.HashSet<WandButton> held = new System.Collections.Generic.HashSet<WandButton>(),
-            down = new System.Collections.Generic.HashSet<WandButton>();
+        static readonly Presses<WandButton> buttons = new Presses<WandButton>();
 
         /// <summary>Host side: the wand's presence, trigger (0 to 1) and stick tilt.</summary>
         public static bool wandAvailable = true;
@@ -25,23 +24,18 @@ namespace TiltFive
         public static Vector2 stickTilt;
 
         public static bool GetWandAvailability() => wandAvailable;
-        public static bool GetButtonDown(WandButton button) => down.Contains(button);
+        public static bool GetButtonDown(WandButton button) => buttons.down.Contains(button);
         public static float GetTrigger() => trigger;
         public static Vector2 GetStickTilt(ControllerIndex controller) => stickTilt;
 
         /// <summary>Host side: a button goes down or up; GetButtonDown is true in the frame it went down.</summary>
-        public static void SetButton(WandButton button, bool pressed)
-        {
-            if (pressed && held.Add(button)) down.Add(button);
-            if (!pressed) held.Remove(button);
-        }
+        public static void SetButton(WandButton button, bool pressed) => buttons.Set(button, pressed);
 
-        internal static void EndFrame() => down.Clear();
+        internal static void EndFrame() => buttons.down.Clear();
 
         internal static void Reset()
         {
-            held.Clear();
-            down.Clear();
+            buttons.Clear();
             wandAvailable = true;
             trigger = 0;
             stickTilt = new Vector2(0, 0);

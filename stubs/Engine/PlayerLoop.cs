@@ -222,32 +222,45 @@ namespace UnityEngine
 
     public static class Input
     {
-        static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>();
+        static readonly Presses<KeyCode> keys = new Presses<KeyCode>();
 
         /// <summary>Host side: where the pointer is, the object under it and whether its button is held.</summary>
         public static Vector3 mousePosition { get; set; }
         public static GameObject pointedObject { get; set; }
         public static bool mousePressed { get; set; }
 
-        public static bool GetKey(KeyCode key) => held.Contains(key);
-        public static bool GetKeyDown(KeyCode key) => down.Contains(key);
+        public static bool GetKey(KeyCode key) => keys.held.Contains(key);
+        public static bool GetKeyDown(KeyCode key) => keys.down.Contains(key);
 
         /// <summary>Host side: a key goes down or up; GetKeyDown is true in the frame it went down.</summary>
-        public static void SetKey(KeyCode key, bool pressed)
+        public static void SetKey(KeyCode key, bool pressed) => keys.Set(key, pressed);
+
+        internal static void EndFrame() => keys.down.Clear();
+
+        internal static void Reset()
+        {
+            keys.Clear();
+            mousePosition = Vector3.zero;
+            pointedObject = null;
+            mousePressed = false;
+        }
+    }
+
+    /// <summary>Keys or buttons held, and those that went down in this frame.</summary>
+    internal class Presses<T>
+    {
+        internal readonly HashSet<T> held = new HashSet<T>(), down = new HashSet<T>();
+
+        internal void Set(T key, bool pressed)
         {
             if (pressed && held.Add(key)) down.Add(key);
             if (!pressed) held.Remove(key);
         }
 
-        internal static void EndFrame() => down.Clear();
-
-        internal static void Reset()
+        internal void Clear()
         {
             held.Clear();
             down.Clear();
-            mousePosition = Vector3.zero;
-            pointedObject = null;
-            mousePressed = false;
         }
     }
 
