@@ -1374,6 +1374,7 @@ public class Main : MonoBehaviour
             {
                 if (SETTING_Sound) audioButton2.Play();
                 stav_game = zalstav_game;
+                pausemenu.SetActive(false);
             }
         }
         if (jepauza)

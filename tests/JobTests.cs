@@ -222,12 +222,16 @@ public class JobTests : Hra
         To(9.5);
         Assert.Equal(2, Main.stav_game);
         Assert.False(Shown("pausemenu"));
-        Play("10 Escape", "11 X");
+        Play("10 Escape", "11 Escape");
         To(11.5);
+        Assert.Equal(2, Main.stav_game);
+        Assert.False(Shown("pausemenu"));
+        Play("12 Escape", "13 X");
+        To(13.5);
         Assert.Equal(1, Main.stav_game);
         Assert.Equal(new Vector2(12, 20), Main.Train_poloha);
-        Play("16 Escape", "17 B");
-        To(17.5);
+        Play("18 Escape", "19 B");
+        To(19.5);
         Assert.Equal(-10, Main.stav_game);
         Assert.True(Shown("gamemenu"));
     }
