@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -47,6 +48,18 @@ public abstract class Hra : IDisposable
     {
         while (!done() && scene.Frame < lastSecond * GameScene.FramesPerSecond) scene.Run(scene.Frame + 1);
         Assert.True(done(), "not reached by " + lastSecond + " s: " + scene.Status());
+    }
+
+    /// <summary>Runs frames until the score request has its answer, which comes on the wall clock (10 s at most).</summary>
+    protected void UntilAnswered(Func<bool> done)
+    {
+        System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+        while (!done() && clock.ElapsedMilliseconds < 10000)
+        {
+            scene.Run(scene.Frame + 1);
+            Thread.Sleep(1);
+        }
+        Assert.True(done(), "no answer: " + scene.Status());
     }
 
     protected static GameObject Find(string name) => GameObject.Find(name);

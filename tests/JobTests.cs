@@ -241,12 +241,12 @@ public class JobTests : Hra
     {
         PlayerPrefs.SetInt("YourScore", 40);
         Play();
-        To(1);
+        UntilAnswered(() => Find("tm_best").GetComponent<TextMeshProUGUI>().text == "40");
         PlayerPrefs.SetInt("YourScore", 0);
         PlayerPrefs.SetInt("BestScore", 0);
         scene = null;
         Play();
-        Until(() => Find("tm_best").GetComponent<TextMeshProUGUI>().text == "40", 5);
+        UntilAnswered(() => Find("tm_best").GetComponent<TextMeshProUGUI>().text == "40");
         Assert.Equal(40, PlayerPrefs.GetInt("BestScore", 0));
     }
 

@@ -200,7 +200,7 @@ public class RuleTests : Hra
         server.Stop();
         PlayerPrefs.SetInt("BestScore", 4);
         Play();
-        Until(() => log.Any(l => l.Contains("refused")), 5);
+        UntilAnswered(() => log.Any(l => l.Contains("refused")));
         Assert.Equal("4", Find("tm_best").GetComponent<TextMeshProUGUI>().text);
     }
 
