@@ -22,6 +22,7 @@ public class GameScene
     readonly List<(int frame, Action act)> plan = new List<(int, Action)>();
     readonly GameObject canvas = new GameObject("Canvas");
     readonly Renderer sipka;
+    readonly GUIText fps;
     float nextX;
 
     public int Frame { get; private set; }
@@ -119,9 +120,8 @@ public class GameScene
             Clickable(new GameObject("Ovladanie" + i)).AddComponent<Ovladanie>().typ_button = i;
         Clickable(new GameObject("Obrazovka")).AddComponent<Obrazovka>();
 
-        GameObject fps = new GameObject("FPSCounter");
-        fps.AddComponent<GUIText>();
-        fps.AddComponent<FPSCounter>();
+        fps = new GameObject("FPSCounter").AddComponent<GUIText>();
+        fps.gameObject.AddComponent<FPSCounter>();
     }
 
     /// <summary>A prefab kept out of the scene; a train's prefab has its Pohyb_script and a child renderer.</summary>
@@ -183,14 +183,14 @@ public class GameScene
 
     /// <summary>
     /// One command, "second what [held seconds]": a key, wand.BUTTON, trigger, stick.up|down|left|right,
-    /// glasses.off|on, wand.off|on, click OBJECT, aim OBJECT or end.
+    /// glasses.off|on, wand.off|on, click OBJECT, swipe up|down|left|right, aim OBJECT or end.
     /// </summary>
     public void Command(string line)
     {
         string[] w = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
         if (w.Length < 2 || w[0].StartsWith("#")) return;
         int at = Frames(w[0]);
-        string what = w[1], target = w.Length > 2 && (what == "click" || what == "aim") ? w[2] : null;
+        string what = w[1], target = w.Length > 2 && (what == "click" || what == "swipe" || what == "aim") ? w[2] : null;
         int heldAt = target == null ? 2 : 3;
         int until = at + (w.Length > heldAt ? Math.Max(1, Frames(w[heldAt])) : 1);
         Action on, off = null;
@@ -217,6 +217,18 @@ public class GameScene
                     UnityEngine.Input.pointedObject = GameObject.Find(target);
                     UnityEngine.Input.mousePressed = true;
                 };
+                off = () => UnityEngine.Input.mousePressed = false;
+                break;
+            case "swipe":
+                Vector3 way = target == "up" ? new Vector3(0, 100, 0) : target == "down" ? new Vector3(0, -100, 0)
+                    : target == "left" ? new Vector3(-100, 0, 0) : new Vector3(100, 0, 0);
+                on = () =>
+                {
+                    UnityEngine.Input.pointedObject = GameObject.Find("Obrazovka");
+                    UnityEngine.Input.mousePosition = Vector3.zero;
+                    UnityEngine.Input.mousePressed = true;
+                };
+                plan.Add((at + 1, () => UnityEngine.Input.mousePosition = way));
                 off = () => UnityEngine.Input.mousePressed = false;
                 break;
             case "aim":
@@ -270,9 +282,19 @@ public class GameScene
     public int Get(string field) =>
         (int)typeof(Main).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(main);
 
+    /// <summary>The objects shown, with what they show: an Anim's frame, a text, a toggle's pressed look, a green rail.</summary>
     public IEnumerable<string> Shown() =>
-        ui.Where(g => g.activeInHierarchy).Select(g => g.GetComponent<Anim>() is Anim a ? g.name + "=" + a.cislo : g.name)
-            .Concat(sipka.enabled ? new[] { "Smerova_sipka" } : new string[0]);
+        ui.Where(g => g.activeInHierarchy).Select(What)
+            .Concat(sipka.enabled ? new[] { "Smerova_sipka" } : new string[0])
+            .Append("FPSCounter=\"" + fps.text + "\"")
+            .Concat(GameObject.FindGameObjectsWithTag("Kolaje")
+                .Where(k => k.GetComponent<Renderer>().material.color.Equals(Color.green)).Select(k => k.name + "=green"));
+
+    static string What(GameObject g) =>
+        g.GetComponent<Anim>() is Anim a ? g.name + "=" + a.cislo
+        : g.GetComponent<TextMeshProUGUI>() is TextMeshProUGUI t ? g.name + "=\"" + t.text + "\""
+        : g.GetComponent<Toggle>() is Toggle b && b.image.color.Equals(b.colors.pressedColor) ? g.name + "=pressed"
+        : g.name;
 
     public string Status() => string.Format(CultureInfo.InvariantCulture,
         "[{0:F2}] game {1:F2} stav {2} score {3} lives {4} level {5} train ({6},{7})/{8} enemy ({9},{10})/{11} "

@@ -165,9 +165,7 @@ public class RuleTests : Hra
     [Fact]
     public void SwipeUpOnTheScreenSteersUntilReleased()
     {
-        Play("1 A", "6.5 click Obrazovka 2.5");
-        To(6.6);
-        UnityEngine.Input.mousePosition = new Vector3(0, 100, 0);
+        Play("1 A", "6.5 swipe up 2.5");
         To(8.5);
         Assert.Equal(290, Main.kolaje[20, 16]);
         To(9.1);
