@@ -222,15 +222,9 @@ public class GameScene
             case "swipe":
                 Vector3 way = target == "up" ? new Vector3(0, 100, 0) : target == "down" ? new Vector3(0, -100, 0)
                     : target == "left" ? new Vector3(-100, 0, 0) : new Vector3(100, 0, 0);
-                on = () =>
-                {
-                    UnityEngine.Input.pointedObject = GameObject.Find("Obrazovka");
-                    UnityEngine.Input.mousePosition = Vector3.zero;
-                    UnityEngine.Input.mousePressed = true;
-                };
-                plan.Add((at + 1, () => UnityEngine.Input.mousePosition = way));
-                off = () => UnityEngine.Input.mousePressed = false;
-                break;
+                plan.Add((at + 1, () => UnityEngine.Input.mousePosition += way));
+                target = "Obrazovka";
+                goto case "click";
             case "aim":
                 on = () => wand.transform.position = GameObject.Find(target).transform.position - Vector3.forward * 5;
                 break;

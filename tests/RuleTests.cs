@@ -141,33 +141,17 @@ public class RuleTests : Hra
         Assert.Equal(0, Main.pocet_vagonov);
     }
 
-    [Fact]
-    public void HeldOnScreenButtonSteersUntilReleased()
+    [Theory]
+    [InlineData("click Ovladanie1")]
+    [InlineData("stick.up")]
+    [InlineData("swipe up")]
+    public void HeldOnScreenButtonStickOrSwipeSteersUntilReleased(string input)
     {
-        Play("1 A", "6.5 click Ovladanie1 2.5");
+        Play("1 A", "6.5 " + input + " 2.5");
         To(8.5);
         Assert.Equal(290, Main.kolaje[20, 16]);
         Assert.Equal(1, Main.ovladanie);
         Assert.True(Find("Smerova_sipka").GetComponent<Renderer>().enabled);
-        To(9.1);
-        Assert.Equal(-1, Main.ovladanie);
-    }
-
-    [Fact]
-    public void WandStickSteersWhileTilted()
-    {
-        Play("1 A", "6.5 stick.up 2.5");
-        To(8.5);
-        Assert.Equal(290, Main.kolaje[20, 16]);
-        Assert.Equal(1, Main.ovladanie);
-    }
-
-    [Fact]
-    public void SwipeUpOnTheScreenSteersUntilReleased()
-    {
-        Play("1 A", "6.5 swipe up 2.5");
-        To(8.5);
-        Assert.Equal(290, Main.kolaje[20, 16]);
         To(9.1);
         Assert.Equal(-1, Main.ovladanie);
     }
