@@ -42,7 +42,7 @@ public class LineScript : MonoBehaviour
     void Update()
     {
         dostrel = 25f;
-        Vector3 spot = Vector3.zero;
+        Vector3 spot = transform.position + transform.forward * dostrel;
         triger = Input.GetTrigger();
         if (Physics.Raycast(transform.position, transform.forward, out hit, dostrel, layermask))
         {
@@ -73,8 +73,6 @@ public class LineScript : MonoBehaviour
         {
             hitbol = false;
         }
-
-        spot = transform.position + transform.forward * dostrel;
 
         //show the beam
         lr.SetPosition(0, transform.position);

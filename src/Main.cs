@@ -762,7 +762,7 @@ public class Main : MonoBehaviour
                     float Dist2Trane = Vector3.Distance(vagonpos, Trainpos);
                     vagcount++;
                     tm_vypis.text= "pos " + Dist2Enemy + "  size " + vagony.Length + " pocet" + pocet_vagonov + " i= " + vagcount;
-                    if (Dist2Enemy < 2)
+                    if (Dist2Enemy < 2 && !jepauza)
                     {
                         tm_vypis.text = "pozicia 1 "+ Dist2Enemy+" name "+ vagon.gameObject.name;
                         Vector3 popos = Vector3.Lerp(vagonpos, Enemypos, 0.5f);
@@ -778,7 +778,7 @@ public class Main : MonoBehaviour
                         else
                             StartCoroutine(endgame());
                     }
-                    if (Dist2Trane < 1)
+                    if (Dist2Trane < 1 && !jepauza)
                     {                        
                         Vector3 popos = Vector3.Lerp(vagonpos, Trainpos, 0.5f);
                         GameObject myParticle = spawnParticle(1);
@@ -798,7 +798,7 @@ public class Main : MonoBehaviour
             //cas: ak sa dotkol enemy vlaku
             float dist = Vector3.Distance(Trainpos, Enemypos);
 
-            if (dist < 2f)
+            if (dist < 2f && !jepauza)
             {
                 Vector3 popos = Vector3.Lerp(Trainpos, Enemypos, 0.5f);
                 GameObject myParticle = spawnParticle(1);
@@ -1377,7 +1377,7 @@ public class Main : MonoBehaviour
                 pausemenu.SetActive(false);
             }
         }
-        if (jepauza)
+        if (jepauza && num_button == 6)
         {
             if (SETTING_Sound) audioButton1.Play();
             zalstav_game = stav_game;
@@ -1501,8 +1501,8 @@ public class Main : MonoBehaviour
                 PlayerPrefs.SetInt("BestScore", bestscore);
                 tm_best.text = "" + bestscore;
             }
-            w.Dispose();
         }
+        w.Dispose();
     }
     public string Md5Sum(string strToEncrypt)
     {

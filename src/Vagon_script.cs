@@ -49,8 +49,9 @@ public class Vagon_script : MonoBehaviour
         }
 
       
-            // This is an exact float compare, so a slightly turned tail skips every check.
-            if (vl && vl.transform.localRotation.y == 0)
+            // This is an exact float compare, so a slightly turned tail is not taken on approach;
+            // a countdown already started runs on whichever way the tail faces.
+            if (vl && (vl.transform.localRotation.y == 0 || odpocitaj == 1))
             {
 
             

@@ -49,7 +49,7 @@ public class JobTests : Hra
         Play("1 aim help", "1.5 trigger 1", "3 trigger 0.5");
         To(2);
         LineRenderer beam = scene.wand.GetComponent<LineRenderer>();
-        Assert.Equal(scene.wand.transform.position + Vector3.forward * 25, beam.GetPosition(1));
+        Assert.Equal(Find("help").transform.position - Vector3.forward * 0.5f, beam.GetPosition(1));
         Assert.True(Shown("WindowHelp"));
         To(4);
         Assert.False(Shown("WindowHelp"));
@@ -145,10 +145,18 @@ public class JobTests : Hra
         Assert.Equal(coins, Main.ostava_minci);
     }
 
-    [Fact]
-    public void J9_PassingTheSpawnerAddsAWagonBehindTheTrain()
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void J9_PassingTheSpawnerAddsAWagonBehindTheTrain(bool turnedOnTheWay)
     {
         Play("10 A");
+        if (turnedOnTheWay)
+        {
+            Until(() => Main.limitSpeedForSpawning && Main.pocitadlo == 0, 22);
+            Until(() => Main.pocitadlo == 1, 22);
+            Find("VlakOk").transform.rotation = Quaternion.Euler(0, 90, 0);
+        }
         Until(() => Main.pocet_vagonov == 1, 22);
         GameObject wagon = Find("Vagon_1");
         Assert.Equal("Vagon", wagon.tag);

@@ -125,8 +125,10 @@ public class RuleTests : Hra
         Assert.True(Shown("gamemenu"));
     }
 
-    [Fact]
-    public void TrainRunningIntoItsOwnWagonCrashes()
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void TrainRunningIntoItsOwnWagonCrashesOnceEvenWithTheEnemyThere(bool enemyThere)
     {
         Play("1 A");
         To(6);
@@ -134,6 +136,7 @@ public class RuleTests : Hra
         To(6.5);
         Assert.Equal(3, Main.stav_game);
         Find("Vagon_1").transform.position = Find("VlakOk").transform.position;
+        if (enemyThere) Find("Enemy").transform.position = Find("VlakOk").transform.position;
         To(6.52);
         Assert.Equal(4, Main.stav_game);
         To(9.6);
