@@ -271,8 +271,6 @@ public class GameScene
         }
     }
 
-    public void RunSeconds(double seconds) => Run(Frame + (int)Math.Round(seconds * FramesPerSecond));
-
     public int Get(string field) =>
         (int)typeof(Main).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(main);
 
