@@ -313,15 +313,15 @@ public class Main : MonoBehaviour
 
     void Start()
     {
-        Component[] SND = GetComponents<AudioSource>();
-        audioVlak = (AudioSource)SND[0];
-        audioTrubenie = (AudioSource)SND[1];
-        audioMinca = (AudioSource)SND[2];
-        audioCrash = (AudioSource)SND[3];
-        audioButton1 = (AudioSource)SND[4];
-        audioMusic = (AudioSource)SND[5];
-        audioButton2 = (AudioSource)SND[6];
-        audioBirds = (AudioSource)SND[7];
+        AudioSource[] SND = GetComponents<AudioSource>();
+        audioVlak = SND[0];
+        audioTrubenie = SND[1];
+        audioMinca = SND[2];
+        audioCrash = SND[3];
+        audioButton1 = SND[4];
+        audioMusic = SND[5];
+        audioButton2 = SND[6];
+        audioBirds = SND[7];
         b_banner = GameObject.Find("Banner");
 
         SETTING_Sound = PlayerPrefs.GetInt("SOUND", 1) == 1;
@@ -842,7 +842,7 @@ public class Main : MonoBehaviour
         if (testni == false)
             najdicestu = 0;
 
-        enemy_test((int)Mathf.RoundToInt(Enemy_poloha.x), (int)Mathf.RoundToInt(Enemy_poloha.y), 2);
+        enemy_test(Mathf.RoundToInt(Enemy_poloha.x), Mathf.RoundToInt(Enemy_poloha.y), 2);
 
         if (UnityEngine.Input.GetKey(KeyCode.Escape) && stav_game == -10 && dclick == 0)
         {
@@ -1004,7 +1004,7 @@ public class Main : MonoBehaviour
         }
         else
         {
-            enemy_test_zmeny((int)Mathf.RoundToInt(Enemy_poloha.x), (int)Mathf.RoundToInt(Enemy_poloha.y), 2);
+            enemy_test_zmeny(Mathf.RoundToInt(Enemy_poloha.x), Mathf.RoundToInt(Enemy_poloha.y), 2);
         }
 
         vysledok = 0;
@@ -1034,7 +1034,7 @@ public class Main : MonoBehaviour
 
         if (goldy[Mathf.RoundToInt(Train_poloha.y), Mathf.RoundToInt(Train_poloha.x)] == 1)
         {
-            DestroyGoldik((int)Mathf.RoundToInt(Train_poloha.x), (int)Mathf.RoundToInt(Train_poloha.y));
+            DestroyGoldik(Mathf.RoundToInt(Train_poloha.x), Mathf.RoundToInt(Train_poloha.y));
             goldy[Mathf.RoundToInt(Train_poloha.y), Mathf.RoundToInt(Train_poloha.x)] = 0;
         }
 
