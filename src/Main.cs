@@ -708,7 +708,6 @@ public class Main : MonoBehaviour
             if (SETTING_Music) audioBirds.Stop();
 
             if (Enemyx == null) return;
-            Vector3 Enemypos = Enemyx.transform.position;
         }
 
         if (zalpocet_vagonov != pocet_vagonov)
@@ -753,8 +752,7 @@ public class Main : MonoBehaviour
             if (pocet_vagonov != 0)
             {
                 int vagcount = 0;
-                GameObject[] vagony;
-                vagony = GameObject.FindGameObjectsWithTag("Vagon");
+                GameObject[] vagony = GameObject.FindGameObjectsWithTag("Vagon");
                 foreach (GameObject vagon in vagony)
                 {
                     Vector3 vagonpos = vagon.transform.position;
@@ -1281,8 +1279,7 @@ public class Main : MonoBehaviour
     public void DestroyMince()
     {
 
-        GameObject[] klmby;
-        klmby = GameObject.FindGameObjectsWithTag("Mince");
+        GameObject[] klmby = GameObject.FindGameObjectsWithTag("Mince");
         foreach (GameObject klmb in klmby) { Destroy(klmb); }
     }
 
@@ -1294,15 +1291,13 @@ public class Main : MonoBehaviour
 
     public void DestroyKolaje()
     {
-        GameObject[] kolaje;
-        kolaje = GameObject.FindGameObjectsWithTag("Kolaje");
+        GameObject[] kolaje = GameObject.FindGameObjectsWithTag("Kolaje");
         foreach (GameObject kolaj in kolaje) { Destroy(kolaj); }
     }
 
     public void DestroyVagony()
     {
-        GameObject[] vagony;
-        vagony = GameObject.FindGameObjectsWithTag("Vagon");
+        GameObject[] vagony = GameObject.FindGameObjectsWithTag("Vagon");
         foreach (GameObject vagon in vagony) { Destroy(vagon); }
         pocet_vagonov = 0;
         zalpocet_vagonov = 0;
@@ -1314,10 +1309,8 @@ public class Main : MonoBehaviour
         if ((Goldik))
         {
             GameObject myParticle = spawnParticle(3);
-            Vector3 popos = Goldik.transform.position;
-            myParticle.transform.position = popos;
-            int body = 1;
-            body = pocet_vagonov;
+            myParticle.transform.position = Goldik.transform.position;
+            int body = pocet_vagonov;
             if (body > 16) body = 16;
             if (pocet_vagonov != 0) score += (body * 2); else score++;
             mince = 0;
@@ -1492,9 +1485,8 @@ public class Main : MonoBehaviour
         }
         else
         {
-            string res = w.text;
             int i = 0;
-            int.TryParse(res, out i);
+            int.TryParse(w.text, out i);
             if (i>bestscore)
             {
                 bestscore = i;

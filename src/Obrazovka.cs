@@ -74,7 +74,7 @@ public class Obrazovka : MonoBehaviour
             // Lerp clamps to 1, so the anchor trails the pointer; after 0.25 s it sits a quarter
             // of the way, and it restarts every half second.
             float fracComplete = (Time.time - starttime);
-            Main.startpos = Vector3.Lerp(startpos, Main.endpos, fracComplete/1f );
+            Main.startpos = Vector3.Lerp(startpos, Main.endpos, fracComplete);
             if (fracComplete > 0.5f)
             {
                 starttime = Time.time;
