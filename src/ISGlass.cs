@@ -7,8 +7,8 @@ using Input = TiltFive.Input;
 /// </summary>
 public class ISGlass : MonoBehaviour 
 {
-    private bool pause1 = false;
-    private bool pause2 = false;
+    private bool pauseGlas = false;
+    private bool pauseWand = false;
     public GameObject glas;
     public GameObject wand;
     public static bool istriger3 = false;
@@ -33,14 +33,14 @@ public class ISGlass : MonoBehaviour
             {
                 glas.SetActive(true);
             }
-            pause1 = true;
+            pauseGlas = true;
         } else
         {
             if (glas.activeSelf == true)
             {
                 glas.SetActive(false);
             }
-            pause1 = false;
+            pauseGlas = false;
         }
 
         if (!Input.GetWandAvailability())
@@ -49,19 +49,19 @@ public class ISGlass : MonoBehaviour
             {
                 wand.SetActive(true);
             }
-            pause2 = true;
+            pauseWand = true;
         } else
         {
             if (wand.activeSelf == true)
             {
                 wand.SetActive(false);
             }
-            pause2 = false;
+            pauseWand = false;
         }
 
         // A timeScale of 0 freezes scaled time for everything that relies on it, not just this
         // scene.
-        if (pause1 == true || pause2 == true)
+        if (pauseGlas == true || pauseWand == true)
         {
             Time.timeScale = 0;
         } else

@@ -757,7 +757,7 @@ public class Main : MonoBehaviour
                 {
                     Vector3 vagonpos = vagon.transform.position;
                     float Dist2Enemy = Vector3.Distance(vagonpos, Enemypos);
-                    float Dist2Trane = Vector3.Distance(vagonpos, Trainpos);
+                    float Dist2Train = Vector3.Distance(vagonpos, Trainpos);
                     vagcount++;
                     tm_vypis.text= "pos " + Dist2Enemy + "  size " + vagony.Length + " pocet" + pocet_vagonov + " i= " + vagcount;
                     if (Dist2Enemy < 2 && !jepauza)
@@ -776,7 +776,7 @@ public class Main : MonoBehaviour
                         else
                             StartCoroutine(endgame());
                     }
-                    if (Dist2Trane < 1 && !jepauza)
+                    if (Dist2Train < 1 && !jepauza)
                     {                        
                         Vector3 popos = Vector3.Lerp(vagonpos, Trainpos, 0.5f);
                         GameObject myParticle = spawnParticle(1);
@@ -928,7 +928,7 @@ public class Main : MonoBehaviour
                 }
 
                 nodecislo = 0;
-                int test_y1 = 0, test_x1 = 0, test_y2;
+                int test_y1 = 0, test_x1 = 0, test_typ2;
                 if (path.Count <= 3)
                 {
                     test_y1 = pozyy;
@@ -941,45 +941,45 @@ public class Main : MonoBehaviour
                     test_x1 = path[nodecislo + 3].X;
                 }
 
-                test_y2 = kolaje[path[nodecislo + 2].Y, path[nodecislo + 2].X];
+                test_typ2 = kolaje[path[nodecislo + 2].Y, path[nodecislo + 2].X];
 
 
                 if (Enemy_natocenie == 0)
                 {
                     Debug.Log("Natocenie 0 **************** " + kolaje[path[nodecislo + 1].Y, path[nodecislo + 1].X] + " **** " + kolaje[path[nodecislo + 2].Y, path[nodecislo + 2].X]);
-                    if (test_y2 == 111) { if (test_y1 > path[nodecislo + 2].Y) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 170); }
-                    if (test_y2 == 170) { if (test_x1 > path[nodecislo + 2].X) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 111); }
-                    if (test_y2 == 160) { if (test_x1 > path[nodecislo + 2].X) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 111); if (test_y1 > path[nodecislo + 2].Y) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 170); }
-                    if (test_y2 == 211) { if (test_y1 < path[nodecislo + 2].Y) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 290); }
-                    if (test_y2 == 290) { if (test_x1 > path[nodecislo + 2].X) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 211); }
-                    if (test_y2 == 280) { if (test_x1 > path[nodecislo + 2].X) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 211); if (test_y1 < path[nodecislo + 2].Y) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 290); }
-                    if (test_y2 == 470 || test_y2 == 490) { if (test_y1 < path[nodecislo + 2].Y) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 490); if (test_y1 > path[nodecislo + 2].Y) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 470); }
-                    if (test_y2 == 412) { if (test_y1 < path[nodecislo + 2].Y) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 490); else { if (test_y1 > path[nodecislo + 2].Y) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 470); else train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 470); } }
+                    if (test_typ2 == 111) { if (test_y1 > path[nodecislo + 2].Y) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 170); }
+                    if (test_typ2 == 170) { if (test_x1 > path[nodecislo + 2].X) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 111); }
+                    if (test_typ2 == 160) { if (test_x1 > path[nodecislo + 2].X) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 111); if (test_y1 > path[nodecislo + 2].Y) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 170); }
+                    if (test_typ2 == 211) { if (test_y1 < path[nodecislo + 2].Y) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 290); }
+                    if (test_typ2 == 290) { if (test_x1 > path[nodecislo + 2].X) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 211); }
+                    if (test_typ2 == 280) { if (test_x1 > path[nodecislo + 2].X) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 211); if (test_y1 < path[nodecislo + 2].Y) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 290); }
+                    if (test_typ2 == 470 || test_typ2 == 490) { if (test_y1 < path[nodecislo + 2].Y) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 490); if (test_y1 > path[nodecislo + 2].Y) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 470); }
+                    if (test_typ2 == 412) { if (test_y1 < path[nodecislo + 2].Y) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 490); else { if (test_y1 > path[nodecislo + 2].Y) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 470); else train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 470); } }
                 }
 
                 if (Enemy_natocenie == 2)
                 {
                     Debug.Log("Natocenie 2 **************** " + kolaje[path[nodecislo + 1].Y, path[nodecislo + 1].X] + " **** " + kolaje[path[nodecislo + 2].Y, path[nodecislo + 2].X]);
-                    if (test_y2 == 111) { if (test_y1 > path[nodecislo + 2].Y) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 160); }
-                    if (test_y2 == 160) { if (test_x1 < path[nodecislo + 2].X) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 111); }
-                    if (test_y2 == 170) { if (test_x1 < path[nodecislo + 2].X) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 111); if (test_y1 > path[nodecislo + 2].Y) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 160); }
-                    if (test_y2 == 211) { if (test_y1 < path[nodecislo + 2].Y) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 280); }
-                    if (test_y2 == 290) { if (test_x1 < path[nodecislo + 2].X) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 211); if (test_y1 < path[nodecislo + 2].Y) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 280); }
-                    if (test_y2 == 280) { if (test_x1 < path[nodecislo + 2].X) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 211); }
-                    if (test_y2 == 380 || test_y2 == 360) { if (test_y1 < path[nodecislo + 2].Y) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 380); if (test_y1 > path[nodecislo + 2].Y) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 360); }
-                    if (test_y2 == 312) { if (test_y1 < path[nodecislo + 2].Y) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 380); else { if (test_y1 > path[nodecislo + 2].Y) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 360); else train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 380); } }
+                    if (test_typ2 == 111) { if (test_y1 > path[nodecislo + 2].Y) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 160); }
+                    if (test_typ2 == 160) { if (test_x1 < path[nodecislo + 2].X) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 111); }
+                    if (test_typ2 == 170) { if (test_x1 < path[nodecislo + 2].X) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 111); if (test_y1 > path[nodecislo + 2].Y) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 160); }
+                    if (test_typ2 == 211) { if (test_y1 < path[nodecislo + 2].Y) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 280); }
+                    if (test_typ2 == 290) { if (test_x1 < path[nodecislo + 2].X) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 211); if (test_y1 < path[nodecislo + 2].Y) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 280); }
+                    if (test_typ2 == 280) { if (test_x1 < path[nodecislo + 2].X) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 211); }
+                    if (test_typ2 == 380 || test_typ2 == 360) { if (test_y1 < path[nodecislo + 2].Y) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 380); if (test_y1 > path[nodecislo + 2].Y) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 360); }
+                    if (test_typ2 == 312) { if (test_y1 < path[nodecislo + 2].Y) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 380); else { if (test_y1 > path[nodecislo + 2].Y) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 360); else train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 380); } }
                 }
 
                 if (Enemy_natocenie == 1)
                 {
-                    if (test_y2 == 412) { if (test_x1 < path[nodecislo + 2].X) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 470); }
-                    if (test_y2 == 490) { if (test_y1 < path[nodecislo + 2].Y) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 412); if (test_x1 < path[nodecislo + 2].X) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 470); }
-                    if (test_y2 == 470) { if (test_y1 < path[nodecislo + 2].Y) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 412); }
-                    if (test_y2 == 312) { if (test_x1 > path[nodecislo + 2].X) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 360); }
-                    if (test_y2 == 360) { if (test_y1 < path[nodecislo + 2].Y) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 312); }
-                    if (test_y2 == 380) { if (test_y1 < path[nodecislo + 2].Y) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 312); if (test_x1 > path[nodecislo + 2].X) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 360); }
-                    if (test_y2 == 170 || test_y2 == 160) { if (test_x1 < path[nodecislo + 2].X) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 170); if (test_x1 > path[nodecislo + 2].X) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 160); }
-                    if (test_y2 == 111) { if (test_x1 < path[nodecislo + 2].X) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 170); else { if (test_x1 > path[nodecislo + 2].X) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 160); else train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 160); } }
+                    if (test_typ2 == 412) { if (test_x1 < path[nodecislo + 2].X) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 470); }
+                    if (test_typ2 == 490) { if (test_y1 < path[nodecislo + 2].Y) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 412); if (test_x1 < path[nodecislo + 2].X) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 470); }
+                    if (test_typ2 == 470) { if (test_y1 < path[nodecislo + 2].Y) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 412); }
+                    if (test_typ2 == 312) { if (test_x1 > path[nodecislo + 2].X) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 360); }
+                    if (test_typ2 == 360) { if (test_y1 < path[nodecislo + 2].Y) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 312); }
+                    if (test_typ2 == 380) { if (test_y1 < path[nodecislo + 2].Y) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 312); if (test_x1 > path[nodecislo + 2].X) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 360); }
+                    if (test_typ2 == 170 || test_typ2 == 160) { if (test_x1 < path[nodecislo + 2].X) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 170); if (test_x1 > path[nodecislo + 2].X) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 160); }
+                    if (test_typ2 == 111) { if (test_x1 < path[nodecislo + 2].X) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 170); else { if (test_x1 > path[nodecislo + 2].X) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 160); else train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 160); } }
                 }
 
                 if (Enemy_natocenie == 3)
@@ -987,14 +987,14 @@ public class Main : MonoBehaviour
 
                     Debug.Log("Natocenie 3 **************** " + kolaje[path[nodecislo + 1].Y, path[nodecislo + 1].X] + " **** " + kolaje[path[nodecislo + 2].Y, path[nodecislo + 2].X]);
 
-                    if (test_y2 == 412) { if (test_x1 < path[nodecislo + 2].X) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 490); }
-                    if (test_y2 == 490) { if (test_y1 > path[nodecislo + 2].Y) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 412); }
-                    if (test_y2 == 470) { if (test_y1 > path[nodecislo + 2].Y) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 412); if (test_x1 < path[nodecislo + 2].X) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 490); }
-                    if (test_y2 == 312) { if (test_x1 > path[nodecislo + 2].X) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 380); }
-                    if (test_y2 == 360) { if (test_y1 > path[nodecislo + 2].Y) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 312); if (test_x1 > path[nodecislo + 2].X) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 380); }
-                    if (test_y2 == 380) { if (test_y1 > path[nodecislo + 2].Y) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 312); }
-                    if (test_y2 == 280 || test_y2 == 290) { if (test_x1 < path[nodecislo + 2].X) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 290); if (test_x1 > path[nodecislo + 2].X) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 280); }
-                    if (test_y2 == 211) { if (test_x1 < path[nodecislo + 2].X) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 290); else { if (test_x1 > path[nodecislo + 2].X) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 280); else train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 290); } }
+                    if (test_typ2 == 412) { if (test_x1 < path[nodecislo + 2].X) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 490); }
+                    if (test_typ2 == 490) { if (test_y1 > path[nodecislo + 2].Y) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 412); }
+                    if (test_typ2 == 470) { if (test_y1 > path[nodecislo + 2].Y) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 412); if (test_x1 < path[nodecislo + 2].X) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 490); }
+                    if (test_typ2 == 312) { if (test_x1 > path[nodecislo + 2].X) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 380); }
+                    if (test_typ2 == 360) { if (test_y1 > path[nodecislo + 2].Y) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 312); if (test_x1 > path[nodecislo + 2].X) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 380); }
+                    if (test_typ2 == 380) { if (test_y1 > path[nodecislo + 2].Y) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 312); }
+                    if (test_typ2 == 280 || test_typ2 == 290) { if (test_x1 < path[nodecislo + 2].X) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 290); if (test_x1 > path[nodecislo + 2].X) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 280); }
+                    if (test_typ2 == 211) { if (test_x1 < path[nodecislo + 2].X) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 290); else { if (test_x1 > path[nodecislo + 2].X) train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 280); else train_zmena(path[nodecislo + 2].X, path[nodecislo + 2].Y, 290); } }
 
                 }
 
@@ -1171,16 +1171,16 @@ public class Main : MonoBehaviour
         {
             newGo.transform.GetChild(i).gameObject.SetActive(true);
         }
-        var xOffset = 0f;
+        var yOffset = 0f;
         foreach (var entry in ParticlesYOffsetD)
         {
             if (newGo.name.StartsWith(entry.Key))
             {
-                xOffset = entry.Value;
+                yOffset = entry.Value;
                 break;
             }
         }
-        newGo.transform.position = new Vector3(0, xOffset, 0);
+        newGo.transform.position = new Vector3(0, yOffset, 0);
         return newGo;
     }
 
@@ -1279,8 +1279,8 @@ public class Main : MonoBehaviour
     public void DestroyMince()
     {
 
-        GameObject[] klmby = GameObject.FindGameObjectsWithTag("Mince");
-        foreach (GameObject klmb in klmby) { Destroy(klmb); }
+        GameObject[] goldiky = GameObject.FindGameObjectsWithTag("Mince");
+        foreach (GameObject goldik in goldiky) { Destroy(goldik); }
     }
 
     public void NormalColorKolaje()

@@ -306,9 +306,9 @@ public class Pohyb_script : MonoBehaviour
         // not accumulate. The new heading is committed only when the step completes.
         if (Train_natoc != Train_natocenie)
         {
-            float NO = Mathf.Lerp(0, novypohlad1, fowtime);
+            float uhol = Mathf.Lerp(0, novypohlad1, fowtime);
             transform.rotation = pohlad1;
-            transform.Rotate(0, NO, 0);
+            transform.Rotate(0, uhol, 0);
             if (Train_natoc == 1 && fowtime >= 1)
                 Train_natocenie = 1;
             if (Train_natoc == 2 && fowtime >= 1)

@@ -3,7 +3,7 @@ using UnityEngine;
 public class Smerova_sipka : MonoBehaviour
 {
     GameObject vl;
-    Quaternion rott;
+    Quaternion startrot;
     // Start is called before the first frame update
     void Start()
     {
@@ -13,7 +13,7 @@ public class Smerova_sipka : MonoBehaviour
         vl = GameObject.Find("VlakOk");
 
 
-        rott = transform.rotation;
+        startrot = transform.rotation;
 
 
 
@@ -29,13 +29,13 @@ public class Smerova_sipka : MonoBehaviour
             vl = GameObject.Find("VlakOk");
             if (vl)
             {
-                Vector3 polx = vl.transform.position;
-                polx.y += 1.25F;
-                transform.position = polx;
+                Vector3 poloha = vl.transform.position;
+                poloha.y += 1.25F;
+                transform.position = poloha;
 
                 // Resetting to the starting rotation first keeps the turns from stacking.
                 // Direction 1 keeps the base rotation.
-                transform.rotation = rott;
+                transform.rotation = startrot;
                 if (Main.ovladanie == 2)
                     transform.Rotate(0, 0, 90);
                 if (Main.ovladanie == 3)
