@@ -622,7 +622,7 @@ public class Main : MonoBehaviour
     IEnumerator Spomalenie()
     {        
         yield return new WaitForSeconds(3);
-        if ((stav_game > 1 && stav_game < 4) || stav_game == 10)
+        if ((stav_game > 1 && stav_game < 4) || stav_game == (int)statusGame.pauza)
         {
             if (!jepauza && nabite2 < 7) nabite2++;
         }
@@ -633,7 +633,7 @@ public class Main : MonoBehaviour
     {
         
         yield return new WaitForSeconds(2);
-        if ((stav_game > 1 && stav_game < 4) || stav_game == 10)
+        if ((stav_game > 1 && stav_game < 4) || stav_game == (int)statusGame.pauza)
         {
             if (!kratke_zrychlenie && !jepauza && nabite < 7) nabite++;
         }
@@ -644,7 +644,7 @@ public class Main : MonoBehaviour
     {
        
         yield return new WaitForSeconds(gamespeed_timer);
-        if ((stav_game > 1 && stav_game < 4) || stav_game == 10)
+        if ((stav_game > 1 && stav_game < 4) || stav_game == (int)statusGame.pauza)
         {
             if (!jepauza && rychlost < 7) rychlost++;
         }
@@ -656,7 +656,7 @@ public class Main : MonoBehaviour
     IEnumerator pauzaStart2()
     {
         yield return new WaitForSeconds(1);
-        if ((stav_game != 10 && stav_game != -10)) hladat++;
+        if ((stav_game != (int)statusGame.pauza && stav_game != -10)) hladat++;
         StartCoroutine(pauzaStart2());
     }
 
@@ -689,9 +689,9 @@ public class Main : MonoBehaviour
 
     void FixedUpdate()
     {
-        if (stav_game == 2)
+        if (stav_game == (int)statusGame.hra)
         {
-            if ((hladat == (int)cas_hladania || (pocet_vagonov > 0))) { stav_game = 3; hladat = (int)cas_hladania; }
+            if ((hladat == (int)cas_hladania || (pocet_vagonov > 0))) { stav_game = (int)statusGame.hra2; hladat = (int)cas_hladania; }
         }
 
         if (zalmusic != SETTING_Music) zalmusic = SETTING_Music;
@@ -737,7 +737,7 @@ public class Main : MonoBehaviour
                 audioVlak.pitch = 1f + pitchspeed / 10f;
             }
 
-        if ((stav_game > 1 && stav_game < 4) || stav_game == 10)
+        if ((stav_game > 1 && stav_game < 4) || stav_game == (int)statusGame.pauza)
         {
             if (SETTING_Sound)
             {
@@ -828,7 +828,7 @@ public class Main : MonoBehaviour
 
             if ((Time.time - startkamera) / 3.5f >= 1)
             {
-                stav_game = 2;
+                stav_game = (int)statusGame.hra;
                 hladat = 0;
                 jepauza = false;
                 if (SETTING_Sound) audioVlak.Play();
@@ -866,7 +866,7 @@ public class Main : MonoBehaviour
         }
 
 
-        if ((testni == true) && (najdicestu == 0) && (stav_game == 3))
+        if ((testni == true) && (najdicestu == 0) && (stav_game == (int)statusGame.hra2))
         {
             najdicestu = 1;
             byte[,] field = new byte[26, 22];
@@ -1374,7 +1374,7 @@ public class Main : MonoBehaviour
         {
             if (SETTING_Sound) audioButton1.Play();
             zalstav_game = stav_game;
-            stav_game = 10;
+            stav_game = (int)statusGame.pauza;
             pausemenu.SetActive(true);
         }
 

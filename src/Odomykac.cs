@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Enables its collider only while Main.stav_game is 10, for buttons 4, 5 and 6; the collider of
-/// any other num_button is left as it is.
+/// Enables its collider only while Main.stav_game is statusGame.pauza, for buttons 4, 5 and 6;
+/// the collider of any other num_button is left as it is.
 /// </summary>
 public class Odomykac : MonoBehaviour
 {
@@ -22,28 +22,28 @@ public class Odomykac : MonoBehaviour
         // not set again every frame.
         if (num_button == 6) //pokracuj
         {
-            if (!GetComponent<Collider>().enabled && Main.stav_game == 10)
+            if (!GetComponent<Collider>().enabled && Main.stav_game == (int)statusGame.pauza)
                 GetComponent<Collider>().enabled = true;
 
-            if (GetComponent<Collider>().enabled && Main.stav_game != 10)
+            if (GetComponent<Collider>().enabled && Main.stav_game != (int)statusGame.pauza)
                 GetComponent<Collider>().enabled = false;
         }
 
         if (num_button == 4) //kratke zrychlenie
         {
-            if (!GetComponent<Collider>().enabled && Main.stav_game == 10)
+            if (!GetComponent<Collider>().enabled && Main.stav_game == (int)statusGame.pauza)
                 GetComponent<Collider>().enabled = true;
 
-            if (GetComponent<Collider>().enabled && Main.stav_game != 10)
+            if (GetComponent<Collider>().enabled && Main.stav_game != (int)statusGame.pauza)
                 GetComponent<Collider>().enabled = false;
         }
 
         if (num_button == 5) //restart
         {
-            if (!GetComponent<Collider>().enabled && Main.stav_game == 10)
+            if (!GetComponent<Collider>().enabled && Main.stav_game == (int)statusGame.pauza)
                 GetComponent<Collider>().enabled = true;
 
-            if (GetComponent<Collider>().enabled && Main.stav_game != 10)
+            if (GetComponent<Collider>().enabled && Main.stav_game != (int)statusGame.pauza)
                 GetComponent<Collider>().enabled = false;
         }
     }

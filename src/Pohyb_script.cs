@@ -290,7 +290,7 @@ public class Pohyb_script : MonoBehaviour
         // While paused, or outside states 0–3 and 10, FTIME stops and the train holds position.
         if (!Main.jepauza)
         {
-            if (Main.stav_game <= 3 || Main.stav_game == 10)
+            if (Main.stav_game <= 3 || Main.stav_game == (int)statusGame.pauza)
                 FTIME += 0.01F / cts;
         }
 

@@ -1,5 +1,5 @@
 /// <summary>
-/// The values of Main.stav_game that ButtonCalls compares: the two play states and the pause.
+/// Named values of Main.stav_game: the two play states and the pause.
 /// </summary>
 public enum statusGame
 {
