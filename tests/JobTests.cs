@@ -6,11 +6,11 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>One test a job of the game (J1-J18), played as the player plays it.</summary>
+/// <summary>One test a job of the game, played as the player plays it.</summary>
 public class JobTests : Hra
 {
     [Fact]
-    public void J1_StartShowsTheMenuWithStoredScoresAndTheEnemyCircling()
+    public void StartShowsTheMenuWithStoredScoresAndTheEnemyCircling()
     {
         PlayerPrefs.SetInt("BestScore", 7);
         PlayerPrefs.SetInt("YourScore", 3);
@@ -28,7 +28,7 @@ public class JobTests : Hra
     }
 
     [Fact]
-    public void J2_MenuKeysToggleSoundMusicAndHelpAndStartTheGame()
+    public void MenuKeysToggleSoundMusicAndHelpAndStartTheGame()
     {
         Play("1 Y", "2 X", "3 Alpha1");
         To(3.5);
@@ -44,7 +44,7 @@ public class JobTests : Hra
     }
 
     [Fact]
-    public void J3_WandTriggerClicksWhatTheBeamPointsAtOncePerPull()
+    public void WandTriggerClicksWhatTheBeamPointsAtOncePerPull()
     {
         Play("1 aim help", "1.5 trigger 1", "3 trigger 0.5");
         To(2);
@@ -59,7 +59,7 @@ public class JobTests : Hra
     }
 
     [Fact]
-    public void J4_ToggleKeepsItsPressedColourWhileOn()
+    public void ToggleKeepsItsPressedColourWhileOn()
     {
         Play("1 Y");
         To(2);
@@ -71,7 +71,7 @@ public class JobTests : Hra
     }
 
     [Fact]
-    public void J5_RoundStartsWithRailsCoinsTrainsAndCountdown()
+    public void RoundStartsWithRailsCoinsTrainsAndCountdown()
     {
         Play("1 A");
         To(1.5);
@@ -91,7 +91,7 @@ public class JobTests : Hra
     }
 
     [Fact]
-    public void J6_TrainMovesCellByCellAtItsSpeed()
+    public void TrainMovesCellByCellAtItsSpeed()
     {
         Play("1 A");
         Until(() => Main.Train_poloha.x > 12, 5);
@@ -102,7 +102,7 @@ public class JobTests : Hra
     }
 
     [Fact]
-    public void J7_HeldKeySwitchesTheJunctionAheadShowsTheArrowAndTurnsTheTrain()
+    public void HeldKeySwitchesTheJunctionAheadShowsTheArrowAndTurnsTheTrain()
     {
         Play("1 A", "6.5 W 2.5");
         Until(() => Cell.x == 14, 9);
@@ -119,7 +119,7 @@ public class JobTests : Hra
     }
 
     [Fact]
-    public void J8_CoinScoresIsCountedOffAndTheLastOneCompletesTheStage()
+    public void CoinScoresIsCountedOffAndTheLastOneCompletesTheStage()
     {
         Play("1 A");
         To(4.6);
@@ -148,7 +148,7 @@ public class JobTests : Hra
     [Theory]
     [InlineData(false)]
     [InlineData(true)]
-    public void J9_PassingTheSpawnerAddsAWagonBehindTheTrain(bool turnedOnTheWay)
+    public void PassingTheSpawnerAddsAWagonBehindTheTrain(bool turnedOnTheWay)
     {
         Play("10 A");
         if (turnedOnTheWay)
@@ -169,7 +169,7 @@ public class JobTests : Hra
     }
 
     [Fact]
-    public void J10_EnemyHuntsThePlayerAfterTheHuntTime()
+    public void EnemyHuntsThePlayerAfterTheHuntTime()
     {
         Play("1 A");
         To(55);
@@ -182,7 +182,7 @@ public class JobTests : Hra
     }
 
     [Fact]
-    public void J11_EnemyCrashCostsALifeAndRestartsTheLevel()
+    public void EnemyCrashCostsALifeAndRestartsTheLevel()
     {
         Play("1 A");
         Until(() => Main.stav_game == 4, 130);
@@ -195,7 +195,7 @@ public class JobTests : Hra
     }
 
     [Fact]
-    public void J12_ChargesFillAndBoostAndSlowDownSpendThem()
+    public void ChargesFillAndBoostAndSlowDownSpendThem()
     {
         Play("1 A");
         To(19);
@@ -217,7 +217,7 @@ public class JobTests : Hra
     }
 
     [Fact]
-    public void J13_EscapePausesAndTheKeysOfThePauseMenuAct()
+    public void EscapePausesAndTheKeysOfThePauseMenuAct()
     {
         Play("1 A", "8 Escape");
         To(8.5);
@@ -245,7 +245,7 @@ public class JobTests : Hra
     }
 
     [Fact]
-    public void J14_ScoreServerTakesTheScoreAndAHigherBestIsTakenOver()
+    public void ScoreServerTakesTheScoreAndAHigherBestIsTakenOver()
     {
         PlayerPrefs.SetInt("YourScore", 40);
         Play();
@@ -259,7 +259,7 @@ public class JobTests : Hra
     }
 
     [Fact]
-    public void J15_MissingGlassesShowTheirPromptAndFreezeTime()
+    public void MissingGlassesShowTheirPromptAndFreezeTime()
     {
         Play("1 A", "6 glasses.off", "8 glasses.on", "9 wand.off");
         To(7);
@@ -276,7 +276,7 @@ public class JobTests : Hra
     }
 
     [Fact]
-    public void J16_FrameCounterShowsTheFramesPerSecond()
+    public void FrameCounterShowsTheFramesPerSecond()
     {
         Play();
         To(1.1);
@@ -284,7 +284,7 @@ public class JobTests : Hra
     }
 
     [Fact]
-    public void J17_EscapeInTheMenuQuits()
+    public void EscapeInTheMenuQuits()
     {
         Play("1 Escape");
         To(2);
@@ -293,7 +293,7 @@ public class JobTests : Hra
     }
 
     [Fact]
-    public void J18_ErrorImageAndMd5()
+    public void ErrorImageAndMd5()
     {
         Assert.True(Main.isErrorImage(new Texture2D(8, 8)));
         Assert.False(Main.isErrorImage(new Texture2D(8, 8) { name = "rail" }));
