@@ -1496,10 +1496,10 @@ public class Main : MonoBehaviour
         }
         w.Dispose();
     }
-    public string Md5Sum(string strToEncrypt)
+    public string Md5Sum(string strToHash)
     {
         System.Text.UTF8Encoding ue = new System.Text.UTF8Encoding();
-        byte[] bytes = ue.GetBytes(strToEncrypt);
+        byte[] bytes = ue.GetBytes(strToHash);
 
         // hash bytes
         MD5CryptoServiceProvider md5 = new MD5CryptoServiceProvider();
